@@ -56,8 +56,8 @@ public class CustomTouchPad : MonoBehaviour
     }
     public void UpdateSensitivity()
     {
-        // An unset key reads as 0, and then dragging and the test keys rotate nothing.
-        float isSensitivity = PlayerPrefs.GetFloat("MouseSensitivity");
+        // An unset key reads as Settings' default, 1.
+        float isSensitivity = PlayerPrefs.GetFloat("MouseSensitivity", 1);
         xSensitivity = isSensitivity; ySensitivity = isSensitivity;
     }
 

@@ -59,7 +59,7 @@ public class KS_BulletMover : MonoBehaviour
                 {
                     // A helicopter takes damage through its own controller. Any other tagged
                     // target is damaged only if it has a KS_DamageManager.
-                    col.gameObject.GetComponent<KS_DamageManager>().ApplyDamage(damage, Vector3.zero, Vector3.zero, transform, true);
+                    col.gameObject.GetComponent<KS_DamageManager>().ApplyDamage(damage, Vector3.zero, Vector3.zero, transform, true, false);
 
                 }
                 Destroy(gameObject);

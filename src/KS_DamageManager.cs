@@ -41,16 +41,15 @@ public class KS_DamageManager : MonoBehaviour {
 		
 		if (damageGameObject) {
 
-			// Special enemies are called directly, so a missing KS_SpecialEnemy on
-			// damageGameObject throws; normal enemies use SendMessage, which quietly ignores a
-			// missing receiver.
+			// Special enemies are called directly, on KS_SpecialEnemy or SpecialEnemyAI; normal
+			// enemies use SendMessage, which quietly ignores a missing receiver.
 			if (typeOfEnemy.Equals(Type.SpecialEnemy)) {
 				// A "Head" tag replaces the weapon damage with the fixed 210 rather than adding to
 				// it, so a head shot does 210 whatever the weapon.
 				if(gameObject.tag.Equals("Head"))
-					damageGameObject.GetComponent<KS_SpecialEnemy>().damageHit(headShotDamage);
+					SpecialEnemyHit(headShotDamage);
 				else
-					damageGameObject.GetComponent<KS_SpecialEnemy>().damageHit(damage);
+					SpecialEnemyHit(damage);
 			} else {
 				if (gameObject.tag.Equals("Head")) {
 					// if this collider is a headhsot make damage higher
@@ -66,6 +65,14 @@ public class KS_DamageManager : MonoBehaviour {
 		}
 	}
 
+
+	// A paratrooper the helicopter drops carries SpecialEnemyAI instead of KS_SpecialEnemy.
+	void SpecialEnemyHit(float damage) {
+		if (damageGameObject.GetComponent<KS_SpecialEnemy>())
+			damageGameObject.GetComponent<KS_SpecialEnemy>().damageHit(damage);
+		else
+			damageGameObject.GetComponent<VALSANO.Enemy.SpecialEnemyAI>().damageHit(damage);
+	}
 
 	void Start() {
 	}

@@ -204,7 +204,7 @@ public class KS_GameController : MonoBehaviour {
             killCount.policeKill = missionKills;
             killCount.policeKillCount = 0;
         }
-        if (type.Equals(VALSANO.Type.Civilian))
+        else if (type.Equals(VALSANO.Type.Civilian))
         {
             killCount.civilianKill = missionKills;
             killCount.civilianKillCount = 0;
@@ -230,7 +230,7 @@ public class KS_GameController : MonoBehaviour {
                 setMissionKill(2, VALSANO.Type.PoliceMan);
             }
         }
-        if (type.Equals(VALSANO.Type.Civilian))
+        else if (type.Equals(VALSANO.Type.Civilian))
         {
             killCount.totalCivilianKill++;
             killCount.civilianKillCount++;
@@ -267,19 +267,18 @@ public class KS_GameController : MonoBehaviour {
         // Overwrites the stored totals rather than adding to them.
         PlayerPrefs.SetInt("Kills_Gangster", killCount.totalEnemiesKill);
         PlayerPrefs.SetInt("Kills_Civilians", killCount.totalCivilianKill);
-        // Example: 3 enemies, civilian counter 1, 2 police gives 300 - 10 + 40 = 330. The civilian
-        // term uses the per-target counter, which restarts at 0 each time its target is met. This
-        // sum is not floored.
-        int reward = (killCount.totalEnemiesKill * 100 ) + (killCount.civilianKillCount * -10) + (killCount.totalPoliceManKill * 20);
+        // Example: 3 enemies, 1 civilian, 2 police gives 300 - 10 + 40 = 330. This sum is not
+        // floored.
+        int reward = (killCount.totalEnemiesKill * 100 ) + (killCount.totalCivilianKill * -10) + (killCount.totalPoliceManKill * 20);
         SetTotalCash(reward);
         return reward;
     }
 
     private int GetMissionFailReward()
     {
-        // Example: 3 enemies, civilian counter 1, 2 police gives 150 - 20 + 40 = 170. The result
-        // is floored at 0.
-        int reward =(killCount.totalEnemiesKill * 50 ) + (killCount.civilianKillCount * -20) + (killCount.totalPoliceManKill * 20);
+        // Example: 3 enemies, 1 civilian, 2 police gives 150 - 20 + 40 = 170. The result is
+        // floored at 0.
+        int reward =(killCount.totalEnemiesKill * 50 ) + (killCount.totalCivilianKill * -20) + (killCount.totalPoliceManKill * 20);
         if (reward < 0)
         {
             reward = 0;

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// Drives a special enemy through its entry phase (parachute or rope) and hands it to _Enemy as a
-/// ground soldier once it lands.
+/// Drives a special enemy through its entry phase (parachute or rope) and hands it to
+/// _EnemyAIController as a ground soldier once it lands.
 /// </summary>
 public class KS_SpecialEnemy : MonoBehaviour {
 
@@ -23,7 +23,7 @@ public class KS_SpecialEnemy : MonoBehaviour {
 	public float fallingSpeed;
 
 	[HideInInspector]
-	public _Enemy _enemy;
+	public VALSANO.Enemy._EnemyAIController _enemy;
 	[HideInInspector]
 	public UnityEngine.AI.NavMeshAgent agent;
 	[HideInInspector]
@@ -73,7 +73,7 @@ public class KS_SpecialEnemy : MonoBehaviour {
 
 		// _enemy, agent and anim are used by every entry path below, so they must be fetched
 		// before the type switch.
-		_enemy = gameObject.GetComponent<_Enemy>();
+		_enemy = gameObject.GetComponent<VALSANO.Enemy._EnemyAIController>();
 		agent = gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>();
 		anim = gameObject.GetComponent<Animator>();
 		audioSouce = gameObject.GetComponent<AudioSource>();
@@ -83,9 +83,9 @@ public class KS_SpecialEnemy : MonoBehaviour {
 		ShowRifle("Back");
 		CanvasObject.SetActive(false);
 
-		// Writes into slot 0, so _enemy.AlertPoints must already hold at least one element.
+		// Writes into slot 0, so _enemy.petrollingPoints must already hold at least one element.
 		if (AlertPos)
-			_enemy.AlertPoints[0] = AlertPos;
+			_enemy.petrollingPoints[0] = AlertPos;
 
 		// EnemyType.None matches no branch and leaves the enemy with no entry setup.
 		if (type.Equals (EnemyType.SkyDiver))
@@ -253,9 +253,9 @@ public class KS_SpecialEnemy : MonoBehaviour {
 				i.typeOfEnemy = KS_DamageManager.Type.SpecialEnemy;
 			else {
 				i.typeOfEnemy = KS_DamageManager.Type.Normal;
-				// Carries the health left from the entry phase over to _Enemy when becoming a
-				// normal soldier.
-				_enemy.Health = Health;
+				// Carries the health left from the entry phase over to _EnemyAIController when
+				// becoming a normal soldier.
+				_enemy.life.currentHealth = Health;
 			}
 		}
 	}

@@ -27,9 +27,8 @@ public class MainMenuUIController : MonoBehaviour
             AdsManager.Instance.OnItemPurchased += PurchaseProducts;
             AdsManager.Instance.OnRewardedVideoCallBack += RewardCash;
         }
-        // Restores music volume from "MusicVolume"; with no saved value GetFloat returns 0, so the
-        // menu music starts muted.
-        SoundController.Instance.sounds.mainMenuSource.volume = PlayerPrefs.GetFloat("MusicVolume");
+        // Restores music volume from "MusicVolume", with Settings' default of 0.5 when none is saved.
+        SoundController.Instance.sounds.mainMenuSource.volume = PlayerPrefs.GetFloat("MusicVolume", 0.5f);
         SetCashOnStart();
     }
 

@@ -49,6 +49,8 @@ public class Shopping : MonoBehaviour
     public void PurchaseCallBack(bool isPurchased, string sku)
     {
         string playerName = inappPlayerName;
+        // Hears only the purchase it asked for.
+        AdsManager.Instance.OnItemPurchased -= PurchaseCallBack;
         if (isPurchased)
         {
             print("Sku :"+sku + "Player name :"+ inappPlayerName);
@@ -80,6 +82,11 @@ public class Shopping : MonoBehaviour
         {
             if (product_id == Players[i].ProductID)
             {
+                if (AdsManager.Instance)
+                {
+                    AdsManager.Instance.OnItemPurchased += PurchaseCallBack;
+                    AdsManager.Instance.PurchaseProduct(product_id);
+                }
             }
             
         }

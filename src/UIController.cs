@@ -58,6 +58,7 @@ public class UIController : MonoBehaviour
     }
     public  void ShareGame()
     {
+        Application.OpenURL("mailto:?body=" + "https://play.google.com/store/apps/details?id=" + Application.identifier);
     }
 
     public void ShowTestAds()

@@ -27,8 +27,8 @@ namespace VALSANO
 		{
 			if(weaponStoreUI[index]!=null)
 			{	
-				// Strict less-than means a price equal to the full cash balance is refused.
-				if(weaponStoreUI[index].weaponPrice < KS_GameController.Instance.GetTotalCash())
+				// A price equal to the full cash balance is allowed.
+				if(weaponStoreUI[index].weaponPrice <= KS_GameController.Instance.GetTotalCash())
 				{	
 					// SetTotalCash receives the negative price, so it is read here as a change to
 					// the balance.
@@ -48,7 +48,7 @@ namespace VALSANO
 		{
 			if(weaponStoreUI[index]!=null)
 			{
-				if(weaponStoreUI[index].ammoPrice < KS_GameController.Instance.GetTotalCash())
+				if(weaponStoreUI[index].ammoPrice <= KS_GameController.Instance.GetTotalCash())
 				{	
 					KS_GameController.Instance.SetTotalCash(-weaponStoreUI[index].ammoPrice);
 					KS_GameController.Instance.RefClass.missionWeaponStore.ShowAmmo(index);

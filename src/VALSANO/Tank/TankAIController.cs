@@ -323,7 +323,7 @@ namespace VALSANO.Tank {
 					Instantiate (engine.destroyTank, transform.position, transform.rotation);
 				}
 
-				KS_GameController.Instance.EnemyDead(VALSANO.Tank.Type.Terrorist);
+				KS_GameController.Instance.EnemyDead(VALSANO.Type.Terrorist);
 				Destroy(gameObject);
 			}
 		}

@@ -1,0 +1,7 @@
+public enum EnemyType
+{
+    None,
+    SkyDiver,
+    Commando,
+    Soldier
+}

@@ -1,0 +1,6 @@
+public enum RewardVideoResults
+{
+    Completed,
+    Skipped,
+    Failed
+}

@@ -1,0 +1,13 @@
+namespace VALSANO
+{
+	public enum State
+	{
+		NONE,
+		IDLE,
+		PETROLING,
+		CHASE,
+		AIMING,
+		FIRE,
+		RELOAD
+	}
+}

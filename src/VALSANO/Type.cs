@@ -1,0 +1,13 @@
+namespace VALSANO
+{
+	public enum Type
+	{
+		None,
+		SkyDiver,
+		Commando,
+		Soldier,
+		PoliceMan,
+		Civilian,
+		Terrorist
+	}
+}

@@ -1,0 +1,8 @@
+namespace VALSANO
+{
+	public enum Weapon
+	{
+		Gun,
+		Ammo
+	}
+}

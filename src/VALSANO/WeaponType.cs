@@ -1,0 +1,9 @@
+namespace VALSANO
+{
+	public enum WeaponType
+	{
+		Pistol,
+		Rifle,
+		Sniper
+	}
+}
