@@ -23,6 +23,9 @@ namespace UnityEngine
         const double Epsilon = 1e-5;
 
         internal static double time;
+        /// <summary>host: every live object, active or not.</summary>
+        public static GameObject[] AllObjects() { return objects.ToArray(); }
+
         /// <summary>host: frames run so far.</summary>
         public static int frameCount { get; private set; }
 

@@ -78,6 +78,7 @@ namespace UnityEngine
         }
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
+            if (Math.Abs(Dot(q, q) - 1f) > 1e-4f) q = Norm(q);
             var u = new Vector3(q.x, q.y, q.z);
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
@@ -88,7 +89,11 @@ namespace UnityEngine
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        public static Quaternion Inverse(Quaternion q)
+        {
+            if (Math.Abs(Dot(q, q) - 1f) > 1e-4f) q = Norm(q);
+            return new Quaternion(-q.x, -q.y, -q.z, q.w);
+        }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {

@@ -9,17 +9,11 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform m_Parent;
-        Quaternion m_LocalRotation = Quaternion.identity;
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Normalized(value); } }
-
-        static Quaternion Normalized(Quaternion q)
-        {
-            float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            return m > 0f && Mathf.Abs(m - 1f) > 1e-4f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : q;
-        }
+        /// <summary>Kept exactly as set; a rotation that is not unit length acts as its unit form.</summary>
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
