@@ -321,7 +321,7 @@ namespace UnityEngine
             for (Type t = source.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!IsStub(t) && !f.IsPublic) continue;
                     f.SetValue(target, CopyValue(f.GetValue(source), map));
                 }
@@ -351,7 +351,7 @@ namespace UnityEngine
             Type type = v.GetType();
             if (type.IsValueType) return v;
             if (typeof(Events.UnityEventBase).IsAssignableFrom(type)) return Activator.CreateInstance(type);
-            if (!type.IsSerializable && !IsStub(type)) return v;
+            if (!type.IsDefined(typeof(SerializableAttribute), false) && !IsStub(type)) return v;
             object copy = Activator.CreateInstance(type, true);
             CopyFields(v, copy, map);
             return copy;
