@@ -81,6 +81,17 @@ public static partial class Scenes
         };
     }
 
+    /// <summary>A mission's root, left inactive: the controller activates the current one.</summary>
+    static GameObject MissionRoot(string name, MissionPoint.LevelType type, string objective, float time)
+    {
+        var mission = Off(Obj(name));
+        var point = mission.AddComponent<MissionPoint>();
+        point.typeOfLevel = type;
+        point.objective = objective;
+        point.time = time;
+        return mission;
+    }
+
     static MissionCheckPoint CheckPoint(string name, Transform parent, Vector3 pos, int priority, MissionTypes type, int kills)
     {
         var go = Obj(name, parent, pos);
@@ -96,11 +107,7 @@ public static partial class Scenes
     // Mission 0: reach a point, eliminate a soldier, destroy a tank.
     static KS_GameController.Mission Mission0()
     {
-        var mission = Off(Obj("Mission0"));
-        var point = mission.AddComponent<MissionPoint>();
-        point.typeOfLevel = MissionPoint.LevelType.Kill_Gangsters;
-        point.objective = "Eliminate the gangsters and their tank.";
-        point.time = 300;
+        var mission = MissionRoot("Mission0", MissionPoint.LevelType.Kill_Gangsters, "Eliminate the gangsters and their tank.", 300);
         CheckPoint("CheckPoint0", mission.transform, new Vector3(0, 0, 10), 0, MissionTypes.ReachAtPoint, 0);
         var soldiers = CheckPoint("CheckPoint1", mission.transform, new Vector3(0, 0, 20), 1, MissionTypes.EleminateEnemy, 1).missionObject;
         Soldier(soldiers.transform);
@@ -112,11 +119,7 @@ public static partial class Scenes
     // Mission 1: a helicopter drops paratroopers and commandos; a sky diver glides in.
     static KS_GameController.Mission Mission1()
     {
-        var mission = Off(Obj("Mission1"));
-        var point = mission.AddComponent<MissionPoint>();
-        point.typeOfLevel = MissionPoint.LevelType.Bike_Steeling_Roaming;
-        point.objective = "Hold out against the commando drop.";
-        point.time = 120;
+        var mission = MissionRoot("Mission1", MissionPoint.LevelType.Bike_Steeling_Roaming, "Hold out against the commando drop.", 120);
         var cp = CheckPoint("Mission1CheckPoint", mission.transform, new Vector3(0, 0, 110), 0, MissionTypes.CommandoFight, 4);
         cp.CamFollowObj = Obj("CamFollow", mission.transform, new Vector3(0, 10, 100));
         Helicopter(cp.missionObject.transform);

@@ -15,8 +15,7 @@ public static class EventHandlers
     /// </summary>
     public static void updateCash(int change)
     {
-        int total = getTotalCash() + change;
-        PlayerPrefs.SetInt("TotalCash", total);
+        int total = Add("TotalCash", change);
         foreach (BaseUI ui in Object.FindObjectsOfType<BaseUI>())
             ui.PlayerCashUpdated(total);
     }
@@ -29,18 +28,23 @@ public static class EventHandlers
 
     public static void UpdateCivilianKills(int kills)
     {
-        int total = PlayerPrefs.GetInt("Kills_Civilians", 0) + kills;
-        PlayerPrefs.SetInt("Kills_Civilians", total);
+        int total = Add("Kills_Civilians", kills);
         foreach (BaseUI ui in Object.FindObjectsOfType<BaseUI>())
             ui.CiviliansKills(total);
     }
 
     public static void UpdateGangsterKills(int kills)
     {
-        int total = PlayerPrefs.GetInt("Kills_Gangster", 0) + kills;
-        PlayerPrefs.SetInt("Kills_Gangster", total);
+        int total = Add("Kills_Gangster", kills);
         foreach (BaseUI ui in Object.FindObjectsOfType<BaseUI>())
             ui.GangsterKills(total);
+    }
+
+    static int Add(string key, int change)
+    {
+        int total = PlayerPrefs.GetInt(key, 0) + change;
+        PlayerPrefs.SetInt(key, total);
+        return total;
     }
 
     public static void UpdateGameTime(float seconds)
