@@ -112,7 +112,7 @@ public static partial class Scenes
         alert.titleText = Label("AlertTitle", alert.transform);
         alert.descriptionText = Label("AlertDescription", alert.transform);
         alert.button = Btn("AlertOk", alert.transform);
-        alert.buttonText = alert.button.GetComponentInChildren<Text>();
+        alert.buttonText = alert.button.transform.Find("Text").GetComponent<Text>();
         ui.AlertBoxPrefab = alert.gameObject;
 
         shop.PlayerToggleGroup = UI("Players", store.transform).AddComponent<ToggleGroup>();
