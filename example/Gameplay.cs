@@ -398,6 +398,10 @@ public static partial class Scenes
         h.startMove = true;
         h.heliDestroyType = HeliAIController.HeliDestroyType.Normal;
         h.engine = new HeliAIController.Engine { power = 200, powerBar = Img("HeliPower", bar.transform), fireParticle = fire, destroySound = Clip("heli-destroyed") };
+        var city = Obj("CityTarget", parent, new Vector3(15, 0, 150));
+        city.tag = "CityTarget";
+        Box(city, new Vector3(6, 10, 6), center: new Vector3(0, 5, 0));
+        h.cityTarget = city.transform;
         h.fire = new HeliAIController.FireGameObject { bulletPrefab = Asset("HeliBullet", () => EnemyBulletPrefab("HeliBullet", 10)), firePoint = Obj("HeliGun", heli.transform, new Vector3(0, -1.5f, 3.5f)), range = 40, fireSound = Clip("heli-shot") };
         string[] sides = Enum.GetNames(typeof(HeliAIController.SpawnSide));
         var points = new Transform[sides.Length];

@@ -50,7 +50,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method;
         internal int resumeFrame;
         internal double resumeAt;
         internal bool done;
@@ -70,7 +69,8 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.method == methodName); }
+        // As in Unity, a name stops only coroutines started by name, and the scripts start none that way.
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }

@@ -214,13 +214,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            string type = routine.GetType().Name;
-            var c = new Coroutine
-            {
-                owner = owner,
-                routine = routine,
-                method = type.StartsWith("<") ? type.Substring(1, type.IndexOf('>') - 1) : type
-            };
+            var c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Resume(c);
             return c;
