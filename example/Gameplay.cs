@@ -164,7 +164,8 @@ public static partial class Scenes
 
         ui.MissionCompleted = Off(UI("MissionCompleted", h)).AddComponent<MissionCompleted>();
         Result(ui.MissionCompleted, "Completed");
-        Btn("NextMission", ui.MissionCompleted.transform, () => KS_GameController.Instance.SetNextMission());
+        var loading = ui.MissionCompleted.gameObject.AddComponent<SceneLoading>();
+        Btn("NextMission", ui.MissionCompleted.transform, () => { KS_GameController.Instance.SetNextMission(); loading.OpenScene("Gameplay"); });
         ui.MissionFailed = Off(UI("MissionFailed", h)).AddComponent<MissionFailed>();
         Result(ui.MissionFailed, "Failed");
         ui.MissionReceived = Off(UI("MissionCall", h)).AddComponent<MissionCall>();
