@@ -6,7 +6,6 @@ namespace Invector.CharacterController
 {
     public class vThirdPersonController : MonoBehaviour
     {
-        public float maxHealth = 100f;
         public float currentHealth = 100f;
 
         public void TakeDamage(float damage) { currentHealth -= damage; }

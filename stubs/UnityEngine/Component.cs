@@ -68,7 +68,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         // As in Unity, a name stops only coroutines started by name, and the scripts start none that way.
         public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }

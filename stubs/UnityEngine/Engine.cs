@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (host): the object registry, Awake/OnEnable/Start/Update
 // life cycle, coroutines, Invoke, Destroy, Instantiate's cloning and scene loading. Host members:
-// Step, Run, Reset, LoadScene, frameCount.
+// AllObjects, Step, Run, Reset, LoadScene, AddTween.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,8 +26,7 @@ namespace UnityEngine
         /// <summary>host: every live object, active or not.</summary>
         public static GameObject[] AllObjects() { return objects.ToArray(); }
 
-        /// <summary>host: frames run so far.</summary>
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         // ---------------------------------------------------------------- frame loop (host)
 

@@ -73,19 +73,14 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>host: every line logged, and whether lines are also printed.</summary>
+        /// <summary>host: every line logged, in order.</summary>
         public static readonly List<string> logs = new List<string>();
-        public static bool echo { get; set; }
 
         public static void Log(object message) { Write(Convert.ToString(message, CultureInfo.InvariantCulture)); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
-        static void Write(string line)
-        {
-            logs.Add(line);
-            if (echo) Console.WriteLine(line);
-        }
+        static void Write(string line) { logs.Add(line); }
     }
 
     public static class Resources
