@@ -53,8 +53,7 @@ public static partial class Scenes
         pad.tempTransform = Obj("LookPivot").transform;
         pad.isTouch = true;
 
-        Hud();
-        WeaponStorePanel();
+        WeaponStorePanel(Hud());
 
         var ai = Obj("CreateAI").AddComponent<CreateAI>();
         ai.policeMen = new[] { Off(Obj("PoliceMan1", ai.transform)), Off(Obj("PoliceMan2", ai.transform)) };
@@ -127,7 +126,7 @@ public static partial class Scenes
         return Starts(mission, 100);
     }
 
-    static void Hud()
+    static UIManager Hud()
     {
         var hud = Obj("HUD", ui: true);
         var ui = hud.AddComponent<UIManager>();
@@ -171,6 +170,7 @@ public static partial class Scenes
         ui.MissionReceived = Off(UI("MissionCall", h)).AddComponent<MissionCall>();
         ui.Busted = Off(UI("Busted", h)).AddComponent<BustedPolice>();
         ui.playerDeadUI = Off(UI("PlayerDead", h)).AddComponent<PlayerDeadUI>();
+        return ui;
     }
 
     static void Result(MissionCompleted panel, string prefix)
@@ -182,13 +182,13 @@ public static partial class Scenes
 
     static readonly int[] gunPrices = { 100, 300, 600 }, ammoPrices = { 20, 40, 60 };
 
-    static void WeaponStorePanel()
+    static void WeaponStorePanel(UIManager ui)
     {
-        var hud = Scenes.Find("HUD").transform;
+        Transform hud = ui.transform;
         var panel = Off(UI("WeaponStorePanel", hud));
         var storeUI = panel.AddComponent<MissionWeaponStoreUI>();
         storeUI.notEnoughCashPanel = Off(Label("NotEnoughCash", hud, "Not enough cash").gameObject);
-        var prompt = Scenes.Find("StorePrompt");
+        GameObject prompt = ui.storePermission;
         Btn("OpenStore", prompt.transform, () => { panel.SetActive(true); prompt.SetActive(false); });
         string[] names = Enum.GetNames(typeof(WeaponType));
         storeUI.weaponStoreUI = new MissionWeaponStoreUI.WeaponStoreUI[names.Length];

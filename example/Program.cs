@@ -44,10 +44,10 @@ public static class Program
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-    static GameObject Named(string name, bool active = false)
+    static GameObject Named(string name)
     {
-        GameObject go = Engine.AllObjects().FirstOrDefault(g => g.name == name && (!active || g.activeInHierarchy));
-        if (go == null) throw new ArgumentException("no " + (active ? "active " : "") + "object named " + name);
+        GameObject go = Scenes.Find(name);
+        if (go == null) throw new ArgumentException("no object named " + name);
         return go;
     }
 

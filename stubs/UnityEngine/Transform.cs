@@ -43,8 +43,13 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
-            return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
+            return Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
+        }
+
+        /// <summary>Component by component; a zero scale gives 0.</summary>
+        static Vector3 Divide(Vector3 v, Vector3 s)
+        {
+            return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -61,8 +66,7 @@ namespace UnityEngine
             {
                 position = pos;
                 rotation = rot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+                localScale = Divide(scale, p == null ? Vector3.one : p.lossyScale);
             }
             Engine.ActiveChanged(gameObject, was);
         }
