@@ -427,14 +427,14 @@ public static partial class Scenes
         var para = Prefab("Paratrooper");
         var special = para.AddComponent<SpecialEnemyAI>();
         var ai = SoldierBody(para, "Para", enemyBullet, ragdoll);
-        EntryParts(para, "Para", ai, out special.rayStartPoint, out special.parachuteAnim, out special.handRifle, out special.backHangRifle, out special.ropeLine, out special.ropeHandPoint);
+        EntryParts(para, "Para", out special.rayStartPoint, out special.parachuteAnim, out special.handRifle, out special.backHangRifle, out special.ropeLine, out special.ropeHandPoint);
         special.fallingSpeed = 5;
         special.HealthBar = ai.life.healthBar;
         special.CanvasObject = ai.life.healthBar.transform.parent.gameObject;
         return para;
     }
 
-    static void EntryParts(GameObject root, string prefix, _EnemyAIController ai, out GameObject feet, out Animator parachute, out GameObject hand, out GameObject back, out LineRenderer rope, out Transform ropeHand)
+    static void EntryParts(GameObject root, string prefix, out GameObject feet, out Animator parachute, out GameObject hand, out GameObject back, out LineRenderer rope, out Transform ropeHand)
     {
         feet = Obj(prefix + "Feet", root.transform, new Vector3(0, 0.2f, 0));
         feet.transform.localRotation = Quaternion.Euler(90, 0, 0);
@@ -451,7 +451,7 @@ public static partial class Scenes
         var special = diver.AddComponent<KS_SpecialEnemy>();
         var ai = SoldierBody(diver, "Diver", enemyBullet, ragdoll);
         ai.type = VALSANO.Type.SkyDiver;
-        EntryParts(diver, "Diver", ai, out special.rayStartPoint, out special.parachuteAnim, out special.handRifle, out special.backHangRifle, out special.ropeLine, out special.ropeHandPoint);
+        EntryParts(diver, "Diver", out special.rayStartPoint, out special.parachuteAnim, out special.handRifle, out special.backHangRifle, out special.ropeLine, out special.ropeHandPoint);
         special.AlertPos = Obj("AlertPos", parent, new Vector3(-20, 0, 120)).transform;
         special.type = EnemyType.SkyDiver;
         special.HealthBar = ai.life.healthBar;

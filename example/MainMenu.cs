@@ -42,7 +42,6 @@ public static partial class Scenes
         Btn("WatchVideo", main.transform, menu.WatchVideo);
         Btn("RemoveAds", main.transform, () => menu.RemoveAdsFunction("remove_ads"));
         Btn("Consent", main.transform, menu.ShowConsent);
-        Btn("RefreshCash", main.transform, menu.SetCashOnStart);
 
         menu.noVideoAvailable = Off(Label("NoVideo", c, "No video available").gameObject);
         menu.loadingScreen = Off(Label("LoadingScreen", c, "Loading...").gameObject);

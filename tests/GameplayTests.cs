@@ -269,46 +269,30 @@ public class GameplayWorldTests
         Assert.True(!cam.enabled && vThirdPersonCamera.instance.enabled);
     }
 
-    [Fact]
-    public void BuyingAGunWithTheWholeBalanceHandsItOverThroughTheKeeper()
+    [Theory]
+    [InlineData("Rifle", 300, "RifleGun(Clone)", "KeeperRifleAmmo")]
+    [InlineData("RifleAmmo", 40, "RifleAmmoBox(Clone)", "KeeperRifle")]
+    public void BuyingWithTheWholeBalanceHandsTheItemOverThroughTheKeeper(string item, int price, string clone, string otherItem)
     {
         Play.Load("Gameplay");
-        PlayerPrefs.SetInt("TotalCash", 300);
+        PlayerPrefs.SetInt("TotalCash", price);
         Gameplay.Walk(-10, 0, 0);
         Play.Click("OpenStore");
         Play.Wait(Play.Frame);
         Assert.Equal("Price : $300", Play.Text("RiflePrice"));
         Assert.Equal("Price : $40", Play.Text("RifleAmmoPrice"));
-        Play.Click("BuyRifle");
+        Play.Click("Buy" + item);
         Assert.Equal(0, PlayerPrefs.GetInt("TotalCash"));
-        Assert.False(Gameplay.On("WeaponStorePanel") || Gameplay.On("NotEnoughCash"));
-        GameObject gun = Play.Find("RifleGun(Clone)");
-        Assert.False(gun.activeSelf);
+        Assert.False(Gameplay.On("WeaponStorePanel") || Gameplay.On("NotEnoughCash") || Gameplay.On(clone));
         Assert.True(Play.Get<Animator>("StoreKeeper").GetBool("Item"));
         Play.Find("StoreKeeper").SendMessage("PickItem");
-        Assert.True(Gameplay.On("KeeperRifle") && !Gameplay.On("KeeperRifleAmmo"));
+        Assert.True(Gameplay.On("Keeper" + item) && !Gameplay.On(otherItem));
         Play.Find("StoreKeeper").SendMessage("DropItem");
-        Assert.True(gun.activeSelf && !Gameplay.On("KeeperRifle"));
+        Assert.True(Gameplay.On(clone) && !Gameplay.On("Keeper" + item));
         Assert.False(Play.Get<Animator>("StoreKeeper").GetBool("Item"));
         Gameplay.Walk(0, 0, 0);
         Gameplay.Walk(-10, 0, 0);
         Assert.False(Gameplay.On("StorePrompt"));
-    }
-
-    [Fact]
-    public void AmmoIsHandedOverAsTheGunIs()
-    {
-        Play.Load("Gameplay");
-        PlayerPrefs.SetInt("TotalCash", 40);
-        Gameplay.Walk(-10, 0, 0);
-        Play.Click("OpenStore");
-        Play.Click("BuyRifleAmmo");
-        Assert.Equal(0, PlayerPrefs.GetInt("TotalCash"));
-        Assert.False(Gameplay.On("WeaponStorePanel") || Gameplay.On("RifleAmmoBox(Clone)"));
-        Play.Find("StoreKeeper").SendMessage("PickItem");
-        Assert.True(Gameplay.On("KeeperRifleAmmo") && !Gameplay.On("KeeperRifle"));
-        Play.Find("StoreKeeper").SendMessage("DropItem");
-        Assert.True(Gameplay.On("RifleAmmoBox(Clone)") && !Gameplay.On("KeeperRifleAmmo"));
     }
 
     [Theory]

@@ -194,14 +194,14 @@ public class MenuNavigationTests
 
 public class MenuLinkTests
 {
-    const string Store = "https://play.google.com/store/apps/details?id=com.examplestudio.";
+    const string Store = "https://play.google.com/store/apps/details?id=";
 
     [Fact]
     public void RatePrivacyDeveloperStoreAndShareOpenTheirUrls()
     {
         Play.Load("MainMenu");
         Play.Click("RateUs");
-        Assert.Equal(Store + "shooter", Application.lastURL);
+        Assert.Equal(Store + Application.identifier, Application.lastURL);
         Play.Click("PrivacyPolicy");
         Assert.Equal("http://studio.example/privacy-policy/", Application.lastURL);
         Play.Click("MoreGames");
@@ -209,7 +209,7 @@ public class MenuLinkTests
         Assert.Equal("https://play.google.com/store/apps/dev?id=DEVELOPER_ID", Application.lastURL);
         Menu.OpenStore();
         Play.Click("Share");
-        Assert.Equal("mailto:?body=" + Store + "shooter", Application.lastURL);
+        Assert.Equal("mailto:?body=" + Store + Application.identifier, Application.lastURL);
     }
 
     [Fact]
@@ -233,15 +233,25 @@ public class MenuLinkTests
 
 public class MenuSettingsAndSoundTests
 {
-    [Fact]
-    public void SlidersStartAtDefaultsAndMovingOneSavesItAndReachesTheSound()
+    [Theory]
+    [InlineData(false, 1f, 0.5f, 0.5f)]
+    [InlineData(true, 3f, 0.8f, 0.1f)]
+    public void SlidersStartAtSavedValuesOrDefaultsAndMovingOneSavesItAndReachesTheSound(bool saved, float sensitivity, float music, float sound)
     {
         Play.Load("MainMenu");
+        if (saved)
+        {
+            PlayerPrefs.SetFloat("MouseSensitivity", sensitivity);
+            PlayerPrefs.SetFloat("MusicVolume", music);
+            PlayerPrefs.SetFloat("SoundVolume", sound);
+        }
         Play.Click("Settings");
         Menu.Frame();
-        Assert.Equal(1f, Play.Get<Slider>("Sensitivity").value);
-        Assert.Equal(0.5f, Play.Get<Slider>("Music").value);
-        Assert.Equal(0.5f, Play.Get<Slider>("Sound").value);
+        Assert.Equal(sensitivity, Play.Get<Slider>("Sensitivity").value);
+        Assert.Equal(music, Play.Get<Slider>("Music").value);
+        Assert.Equal(sound, Play.Get<Slider>("Sound").value);
+        Assert.Equal(music, Menu.Sound.gamePlaySource.volume);
+        Assert.Equal(sound, Menu.Sound.tempSource.volume);
         Play.Get<Slider>("Sensitivity").value = 4f;
         Play.Get<Slider>("Music").value = 0.3f;
         Play.Get<Slider>("Sound").value = 0.2f;
@@ -251,22 +261,6 @@ public class MenuSettingsAndSoundTests
         Assert.Equal(0.3f, Menu.Sound.mainMenuSource.volume);
         Assert.Equal(0.3f, Menu.Sound.gamePlaySource.volume);
         Assert.Equal(0.2f, Menu.Sound.tempSource.volume);
-    }
-
-    [Fact]
-    public void SlidersStartFromSavedValues()
-    {
-        Play.Load("MainMenu");
-        PlayerPrefs.SetFloat("MouseSensitivity", 3f);
-        PlayerPrefs.SetFloat("MusicVolume", 0.8f);
-        PlayerPrefs.SetFloat("SoundVolume", 0.1f);
-        Play.Click("Settings");
-        Menu.Frame();
-        Assert.Equal(3f, Play.Get<Slider>("Sensitivity").value);
-        Assert.Equal(0.8f, Play.Get<Slider>("Music").value);
-        Assert.Equal(0.1f, Play.Get<Slider>("Sound").value);
-        Assert.Equal(0.8f, Menu.Sound.gamePlaySource.volume);
-        Assert.Equal(0.1f, Menu.Sound.tempSource.volume);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the ad network (UnityEngine.Advertisements): nothing is shown or fetched; it keeps
-// which ads were asked for. The rewarded video is ready only when a test makes it so.
+// which ads were shown. The rewarded video is ready only when a test makes it so.
 using System;
 using System.Collections.Generic;
 

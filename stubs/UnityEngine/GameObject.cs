@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool activeSelf { get { return m_Active; } }
         public bool activeInHierarchy { get { return m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, true, components) { }
         internal GameObject(string name, bool active, params Type[] types)
         {

@@ -14,8 +14,6 @@ namespace UnityEngine
     public struct Bounds
     {
         public Vector3 min, max;
-        public Vector3 center { get { return (min + max) * 0.5f; } }
-        public Vector3 size { get { return max - min; } }
         internal bool Overlaps(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
         internal bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
     }
@@ -112,15 +110,12 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -208,7 +203,7 @@ namespace UnityEngine
                 if (!miss && tMin < best)
                 {
                     best = tMin;
-                    hitInfo = new RaycastHit { collider = c, distance = tMin, point = ray.origin + ray.direction * tMin };
+                    hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * tMin };
                 }
             }
             return hitInfo.collider != null;

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.time; } }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
+        public static float timeScale { get; } = 1f;
     }
 
     public static class PlayerPrefs
@@ -28,16 +28,15 @@ namespace UnityEngine
         public static void SetString(string key, string value) { s_Values[key] = value; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None, I, J, K, L, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { None, I, J, K, L, UpArrow, DownArrow }
 
     public static class Input
     {
@@ -55,8 +54,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public static class Application
