@@ -26,16 +26,8 @@ public static partial class Scenes
         gc.killCount = new KS_GameController.KillCount();
         gc.RefClass = new KS_GameController.ReferenceClasses();
 
-        var player = Obj("Player");
-        player.tag = "Player";
-        Body(player, kinematic: true);
-        Box(player, new Vector3(1, 2, 1), center: new Vector3(0, 1, 0));
-        Obj("Head", player.transform, new Vector3(0, 1.8f, 0));
-        player.AddComponent<vThirdPersonController>();
-        var details = new KS_MissionManager.Detail[3];
-        for (int i = 0; i < details.Length; i++) details[i] = new KS_MissionManager.Detail();
-        player.AddComponent<KS_MissionManager>().missionPoints = new KS_MissionManager.MissionPoints { detail = details };
-        gc.gamePlayers = new System.Collections.Generic.List<GameObject> { player };
+        // One character per shop player, in the shop's order; the controller activates the chosen one.
+        gc.gamePlayers = new System.Collections.Generic.List<GameObject> { Character("Soldier"), Character("Commando"), Character("Ranger") };
 
         gc.tank = Obj("PlayerTank");
         gc.heli = Obj("PlayerHeli");
@@ -66,6 +58,22 @@ public static partial class Scenes
         gc.missions.Add(Mission0());
         gc.missions.Add(Mission1());
         World();
+    }
+
+    /// <summary>A shop character's gameplay body, left inactive, named "Player" as the player is known.</summary>
+    static GameObject Character(string shopName)
+    {
+        var player = Off(Obj("Player"));
+        player.tag = "Player";
+        Body(player, kinematic: true);
+        Box(player, new Vector3(1, 2, 1), center: new Vector3(0, 1, 0));
+        Obj("Head", player.transform, new Vector3(0, 1.8f, 0));
+        Obj(shopName + "Model", player.transform);
+        player.AddComponent<vThirdPersonController>();
+        var details = new KS_MissionManager.Detail[3];
+        for (int i = 0; i < details.Length; i++) details[i] = new KS_MissionManager.Detail();
+        player.AddComponent<KS_MissionManager>().missionPoints = new KS_MissionManager.MissionPoints { detail = details };
+        return player;
     }
 
     static KS_GameController.Mission Starts(GameObject mission, float z)

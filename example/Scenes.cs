@@ -23,8 +23,8 @@ public static partial class Scenes
         SceneManager.Register("Wheel", () => Build(Wheel));
     }
 
-    /// <summary>Finds an object of the scene by name, active or not.</summary>
-    public static GameObject Find(string name) { return Engine.AllObjects().FirstOrDefault(g => g.name == name); }
+    /// <summary>Finds an object of the scene by name, active or not; of several, an active one first.</summary>
+    public static GameObject Find(string name) { return Engine.AllObjects().Where(g => g.name == name).OrderBy(g => !g.activeInHierarchy).FirstOrDefault(); }
 
     static void Build(System.Action build)
     {

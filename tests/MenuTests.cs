@@ -430,6 +430,24 @@ public class MenuShopTests
     }
 
     [Fact]
+    public void ABoughtCharacterPlaysInGameplayAtTheMissionStart()
+    {
+        Play.Load("MainMenu");
+        PlayerPrefs.SetInt("TotalCash", 700);
+        Menu.OpenStore();
+        Play.Click("BuyCommandoCash");
+        int logged = Debug.logs.Count;
+        Play.Click("Play");
+        Menu.Frame();
+        var game = KS_GameController.Instance;
+        Assert.Same(game.gamePlayers[1], game.player);
+        Assert.Equal(new[] { false, true, false }, game.gamePlayers.Select(p => p.activeSelf));
+        Assert.Same(game.player, Play.Find("Player"));
+        Assert.True(game.player.transform.position == game.missions[0].playerPosition.position);
+        Assert.DoesNotContain(Debug.logs.Skip(logged), line => line.StartsWith("Error"));
+    }
+
+    [Fact]
     public void InappPlayerIsGrantedOnlyByItsOwnApprovedPurchase()
     {
         Play.Load("MainMenu");
