@@ -406,6 +406,7 @@ public static partial class Scenes
         h.delayTime = 2;
         h.startMove = true;
         h.heliDestroyType = HeliAIController.HeliDestroyType.Normal;
+        move.waypointEvent.AddListener(h.WorkOnSWS);
         h.engine = new HeliAIController.Engine { power = 200, powerBar = Img("HeliPower", bar.transform), fireParticle = fire, destroySound = Clip("heli-destroyed") };
         var city = Obj("CityTarget", parent, new Vector3(15, 0, 150));
         city.tag = "CityTarget";

@@ -127,13 +127,15 @@ public class SoldierAI
         Assert.Equal(100, Arena.Health);
     }
 
-    [Fact]
-    public void PlayerFarAwayDuringAReloadSendsItBackToPatrol()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PlayerFarAwayAfterAShotOrDuringAReloadSendsItBackToPatrol(bool reloading)
     {
         Play.Load("Gameplay");
         Arena.Walk();
-        Arena.Park(new Vector3(18, 0, 38));
-        Arena.Until(() => Soldier.state == State.RELOAD);
+        Arena.Park(new Vector3(22, 0, 30));
+        Arena.Until(() => reloading ? Soldier.state == State.RELOAD : Soldier.currentAmmo == 1);
         Arena.Park(new Vector3(-40, 0, 0));
         Assert.Equal(State.PETROLING, Soldier.state);
         Assert.True(Play.Get<Animator>("Soldier").GetBool("Walk"));
@@ -300,6 +302,8 @@ public class EntryPhase
         Arena.Until(() => ai.enabled);
         Assert.InRange(Time.time - start, 9.7f, 10.1f);
         Assert.True(Vector3.Distance(diver.transform.position, alert.position) < 0.3f);
+        Play.Wait(Arena.F);
+        Assert.Same(alert, ai.petrollingPoints[0]);
         Assert.Equal(70, ai.life.currentHealth);
         Assert.True(Play.Find("DiverHandRifle").activeSelf);
     }
@@ -351,15 +355,17 @@ public class Helicopter
     }
 
     [Fact]
-    public void OnSwsTheWaypointEventDropsTheBatchOfTheCurrentWaypoint()
+    public void OnSwsEachWaypointDropsItsBatchThere()
     {
         var heli = Arena.Heli(h => h.workOn = HeliAIController.WorkOn.SWS);
-        Play.Wait(5);
-        Assert.Empty(Arena.Drops);
-        Assert.Equal(1, heli.GetComponent<SWS.splineMove>().currentPoint);
-        heli.gameObject.SendMessage("WorkOnSWS");
         Play.Wait(1);
-        Assert.Equal(Type.Soldier, Arena.Drops.Single().GetComponent<SpecialEnemyAI>().type);
+        Assert.Equal(new[] { Type.SkyDiver, Type.Commando }, Arena.Drops.Select(d => d.GetComponent<SpecialEnemyAI>().type));
+        Gameplay.Near(Play.Find("HeliWP1").transform.position, heli.transform.position);
+        Arena.Until(() => Arena.Drops.Length == 3);
+        Gameplay.Near(Play.Find("HeliWP2").transform.position, heli.transform.position);
+        Assert.Equal(Type.Soldier, Arena.Drops[2].GetComponent<SpecialEnemyAI>().type);
+        Arena.Until(() => heli.taskIsEmpty);
+        Assert.True(heli.transform.position == Play.Find("HeliWP3").transform.position);
     }
 
     [Theory]

@@ -134,7 +134,7 @@ namespace VALSANO.Enemy
                 petrollingPoints = new Transform[path.waypoints.Length];
                 petrollingPoints = path.waypoints;
             }
-            else
+            else if (!petrollingPoints[0])
             {
 
                 petrollingPoints[0] = KS_GameController.Instance.player.transform;
@@ -273,8 +273,7 @@ namespace VALSANO.Enemy
 
         void Chase()
         {
-            // Both checks run in the same step. The stop check below uses whichever path is now
-            // set.
+            // Going back to patrol skips the stop check below.
             if (getPlayerDistance() > targetRange)
             {
                 state = State.PETROLING;
@@ -285,7 +284,7 @@ namespace VALSANO.Enemy
 
             // The agent stops once the remaining path is under chaseStopDist plus stopping
             // distance, e.g. 15 + 0.5 m, and then aims from there.
-            if (agent.enabled && agent.remainingDistance < chaseStopDist + agentStoppingDistance)
+            else if (agent.enabled && agent.remainingDistance < chaseStopDist + agentStoppingDistance)
             {
                 agent.isStopped = true;
                 agent.speed = 0;
