@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Swings doorTransform about its local Y axis between 0 and 110 degrees. door records which end
-/// was last reached exactly, and nothing resets it when a swing starts.
+/// was last reached exactly. A swing starts by setting it to the end the door leaves, which also
+/// ends a swing the other way.
 /// </summary>
 public class AutomaticDoorSystem : MonoBehaviour
 {
@@ -22,10 +23,12 @@ public class AutomaticDoorSystem : MonoBehaviour
 
     public void OpenDoor()
     {
+        door = Door.Close;
         StartCoroutine(DoorOpen());
     }
     public void CloseDoor()
     {
+        door = Door.Open;
         StartCoroutine(DoorClose());
     }
 

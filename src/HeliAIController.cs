@@ -46,6 +46,8 @@ public class HeliAIController : MonoBehaviour
 
     [Header("--------Power-------")]
     public Engine engine;
+    // The running PowerBar, stopped when a later hit starts it again.
+    IEnumerator powerBarRoutine;
 
 
     public enum HeliDestroyType
@@ -207,6 +209,7 @@ public class HeliAIController : MonoBehaviour
         {
             engine.isDestory = true;
             audioSource.clip = engine.destroySound;
+            audioSource.Play();
             _splineMove.Stop();
             Rigidbody rb = _splineMove.gameObject.GetComponent<Rigidbody>();
             rb.isKinematic = false;
@@ -233,13 +236,17 @@ public class HeliAIController : MonoBehaviour
 
             Destroy(gameObject, 3);
         }
-        StopCoroutine(PowerBar());
-        StartCoroutine(PowerBar());
+        if (powerBarRoutine != null)
+        {
+            StopCoroutine(powerBarRoutine);
+        }
+        powerBarRoutine = PowerBar();
+        StartCoroutine(powerBarRoutine);
 
     }
 
     /// <summary>
-    /// Hides the power bar five seconds after it starts.
+    /// Hides the power bar five seconds after it starts, that is after the last hit.
     /// </summary>
     IEnumerator PowerBar()
     {

@@ -64,7 +64,7 @@ public class KS_BulletMover : MonoBehaviour
                 }
                 Destroy(gameObject);
             }
-            else if (!col.gameObject.Equals(tag))
+            else if (System.Array.IndexOf(targetTag, col.gameObject.tag) < 0)
             {
                 print("else here");
                 GameObject effect = Instantiate<GameObject>(hitEffect, gameObject.transform.position, Quaternion.identity);
@@ -72,6 +72,8 @@ public class KS_BulletMover : MonoBehaviour
                 Destroy(effect, 3);
                 print("col.GameObject.Name :" + col.gameObject.name + "TAG :" + col.gameObject.tag);
                 Destroy(gameObject);
+                // One spark for a hit on no target.
+                break;
             }
         }
     }

@@ -274,13 +274,14 @@ public class Shopping : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggle callback. When a toggle switches on, this selects every player whose toggle is on.
+    /// Toggle callback. When a toggle switches on, this selects every player whose toggle is on; a
+    /// toggle switching off selects nobody.
     /// </summary>
     void SelectPlayer(bool value)
     {
         for (int i = 0; i < Players.Length; i++)
         {
-            if (Players[i].Selected.isOn == value)
+            if (value && Players[i].Selected.isOn)
             {
                 SelectPlayer(Players[i].Name);
             }
@@ -288,8 +289,9 @@ public class Shopping : MonoBehaviour
     }
     /// <summary>
     /// Marks pname "Selected" and all other owned players "Purchased". Unowned players stay
-    /// "Unpurchased". It relies on isPurchased being current. If pname matches no player, none is
-    /// left "Selected".
+    /// "Unpurchased". A player is owned when isPurchased is set or its saved status is "Purchased",
+    /// as for players the store has not loaded yet. If pname matches no player, none is left
+    /// "Selected".
     /// </summary>
     void SelectPlayer(string pname)
     {
@@ -306,7 +308,7 @@ public class Shopping : MonoBehaviour
                 print("Current Player :" + i);
 
             }
-            else if (Players[i].isPurchased)
+            else if (Players[i].isPurchased || PlayerPrefs.GetString(Players[i].Name + "_Status") == "Purchased")
             {
                 PlayerPrefs.SetString(Players[i].Name + "_Status", "Purchased");
                 Players[i].playerText.text = "Change Player";

@@ -92,17 +92,20 @@ public class SoldierAI
     }
 
     [Fact]
-    public void ChasesStopsTurnsToThePlayerAndFiresItsMagazineThenReloads()
+    public void ChasesThePlayerWhereItGoesStopsTurnsToItAndFiresItsMagazineThenReloads()
     {
         Play.Load("Gameplay");
         Arena.Walk();
         Arena.Park(new Vector3(18, 0, 38));
         Assert.Equal(State.CHASE, Soldier.state);
         Assert.True(Play.Get<Animator>("Soldier").GetBool("Run"));
+        Arena.Park(new Vector3(2, 0, 38));
+        Play.Wait(0.5f);
+        Assert.True(Soldier.transform.position.x < 10);
         Arena.Until(() => Soldier.state == State.FIRE);
         float firstShot = Time.time;
-        Assert.InRange(Vector3.Distance(Soldier.transform.position, new Vector3(18, 0, 38)), 6, 10.5f);
-        Assert.InRange(Soldier.transform.eulerAngles.y, 43, 47);
+        Assert.InRange(Vector3.Distance(Soldier.transform.position, new Vector3(2, 0, 38)), 6, 10.5f);
+        Assert.InRange(Soldier.transform.eulerAngles.y, 313, 317);
         Arena.Until(() => Soldier.state == State.RELOAD);
         float reload = Time.time;
         Assert.InRange(reload - firstShot, 1.95f, 2.1f);
@@ -128,14 +131,15 @@ public class SoldierAI
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void PlayerFarAwayAfterAShotOrDuringAReloadSendsItBackToPatrol(bool reloading)
+    [InlineData(State.FIRE)]
+    [InlineData(State.RELOAD)]
+    [InlineData(State.AIMING)]
+    public void PlayerFarAwayAfterAShotDuringAReloadOrWhileAimingSendsItBackToPatrol(State at)
     {
         Play.Load("Gameplay");
         Arena.Walk();
         Arena.Park(new Vector3(22, 0, 30));
-        Arena.Until(() => reloading ? Soldier.state == State.RELOAD : Soldier.currentAmmo == 1);
+        Arena.Until(() => at == State.FIRE ? Soldier.currentAmmo == 1 : Soldier.state == at);
         Arena.Park(new Vector3(-40, 0, 0));
         Assert.Equal(State.PETROLING, Soldier.state);
         Assert.True(Play.Get<Animator>("Soldier").GetBool("Walk"));
@@ -444,7 +448,7 @@ public class TankAI
     }
 
     [Fact]
-    public void ChasesStopsTurnsItsCannonLevelFiresAShellAndReloads()
+    public void ChasesStopsTurnsItsCannonLevelFiresAShellAndReloadsAimsAtAPlayerAboveAndFollowsOneGoingAway()
     {
         Play.Load("Gameplay");
         Arena.Walk(tank: true);
@@ -462,6 +466,30 @@ public class TankAI
         Assert.Equal(80, Arena.Health);
         Arena.Until(() => Tank.state != State.RELOAD);
         Assert.Equal(3, Time.time - fired, 1);
+        var tank = Tank.transform.position;
+        Arena.Park(tank + (player - tank) * 0.4f + Vector3.up * 5);
+        Arena.Until(() => Tank.state == State.FIRE);
+        Assert.Equal(State.FIRE, Tank.state);
+        Arena.Park(player = tank + (player - tank) * 2);
+        Play.Wait(7);
+        Assert.InRange(Vector3.Distance(Tank.transform.position, player), 9, 10.5f);
+    }
+
+    [Fact]
+    public void ChasesThePlayerWhereItGoesAndOnceItIsOutOfRangePatrolsOn()
+    {
+        Play.Load("Gameplay");
+        Arena.Walk(tank: true);
+        Arena.Park(new Vector3(58, 0, 60));
+        Arena.Until(() => Tank.state == State.CHASE);
+        Arena.Park(new Vector3(54, 0, 70));
+        Play.Wait(0.5f);
+        Assert.True(Tank.transform.position.z > 60.5f);
+        Arena.Until(() => Tank.state == State.AIMING);
+        Arena.Park(new Vector3(-60, 0, 0));
+        Play.Wait(2);
+        Assert.Equal(State.PETROLING, Tank.state);
+        Assert.Equal(2, Tank.currentPoint);
     }
 
     [Fact]

@@ -239,7 +239,7 @@ public class GameplayWorldTests
     }
 
     [Fact]
-    public void WalkingIntoAClosedDoorOpensItAndCloseDoorShutsIt()
+    public void WalkingIntoAClosedDoorOpensItAndCloseDoorShutsItAlsoMidSwing()
     {
         Play.Load("Gameplay");
         var door = Play.Get<AutomaticDoorSystem>("Door");
@@ -252,6 +252,13 @@ public class GameplayWorldTests
         Play.Wait(1.2f);
         Assert.Equal(Quaternion.identity, door.doorTransform.localRotation);
         Assert.Equal(AutomaticDoorSystem.Door.Close, door.door);
+        door.door = AutomaticDoorSystem.Door.Open;
+        door.OpenDoor();
+        Play.Wait(0.5f);
+        Assert.InRange(door.doorTransform.localEulerAngles.y, 45, 55);
+        door.CloseDoor();
+        Play.Wait(1);
+        Assert.Equal(Quaternion.identity, door.doorTransform.localRotation);
     }
 
     [Fact]

@@ -467,7 +467,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void TurningOnAnOwnedPlayersToggleSelectsIt()
+    public void TurningOnAnOwnedPlayersToggleSelectsItTurningOneOffSelectsNobodyAndOwnedPlayersStayOwned()
     {
         Play.Load("MainMenu");
         PlayerPrefs.SetString("Commando_Status", "Purchased");
@@ -480,6 +480,12 @@ public class MenuShopTests
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentPlayer"));
         Play.Get<Toggle>("SelectSoldier").isOn = true;
         Assert.Equal("Selected", Menu.Status("Soldier"));
+        Assert.Equal("Purchased", Menu.Status("Commando"));
+        Play.Get<Toggle>("SelectSoldier").isOn = false;
+        Assert.Equal("Selected", Menu.Status("Soldier"));
+        Assert.Equal("Unpurchased", Menu.Status("Ranger"));
+        Menu.Reload();
+        Menu.OpenStore();
         Assert.Equal("Purchased", Menu.Status("Commando"));
     }
 

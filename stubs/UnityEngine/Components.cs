@@ -35,6 +35,7 @@ namespace UnityEngine
         /// <summary>host: the clip this source last played.</summary>
         public AudioClip lastPlayed { get; private set; }
 
+        public void Play() { lastPlayed = clip; }
         public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { lastClipAtPoint = clip; lastPointPlayed = position; }
     }

@@ -86,6 +86,7 @@ namespace UnityEngine
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+        public Quaternion normalized { get { return Norm(this); } }
         public static Quaternion Inverse(Quaternion q)
         {
             if (Math.Abs(Dot(q, q) - 1f) > 1e-4f) q = Norm(q);

@@ -283,13 +283,18 @@ namespace VALSANO.Enemy
             }
 
             // The agent stops once the remaining path is under chaseStopDist plus stopping
-            // distance, e.g. 15 + 0.5 m, and then aims from there.
+            // distance, e.g. 15 + 0.5 m, and then aims from there. Until then it runs on to where
+            // the player is now.
             else if (agent.enabled && agent.remainingDistance < chaseStopDist + agentStoppingDistance)
             {
                 agent.isStopped = true;
                 agent.speed = 0;
                 state = State.AIMING;
                 IdleAnimation();
+            }
+            else
+            {
+                agent.SetDestination(player.transform.position);
             }
 
             setDirection();
@@ -316,9 +321,9 @@ namespace VALSANO.Enemy
 
         void Aiming()
         {
-            // Resumes the chase if the remaining path grows past the stop band. Otherwise it fires
-            // on the next step.
-            if (agent.enabled && agent.remainingDistance > chaseStopDist + agentStoppingDistance)
+            // Resumes the chase if the player moves past the stop band. Otherwise it fires on the
+            // next step.
+            if (agent.enabled && getPlayerDistance() > chaseStopDist + agentStoppingDistance)
             {
                 agent.isStopped = false;
                 agent.speed = chaseSpeed;
@@ -438,6 +443,7 @@ namespace VALSANO.Enemy
                 life.isDead = true;
 
                 audioSource.clip = life.deadSound;
+                AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
 
                 KS_GameController.Instance.EnemyDead(type);
 

@@ -209,22 +209,24 @@ namespace VALSANO.Tank {
 
 		void Chase() {
 		
-			// Out of range returns to patrol, but the rest of this step still runs in the same
-			// frame.
+			// Out of range returns to patrol, and the stop check below is then skipped. In range the
+			// tank drives on to where the player is now.
 			if(getPlayerDistance() > targetRange) {
 				state = State.PETROLING;
 				agent.speed = petrollingSpeed;
 				agent.SetDestination(petrollingPoints[currentPoint].transform.position);
 
 				trackValue = 0;
-			} 
+			} else {
+				agent.SetDestination(player.transform.position);
+			}
 
 			trackValue += 0.01f * chaseSpeed;
 			trackMaterial.mainTextureOffset = new Vector2 (trackValue, 0);
 
 			// Stops and starts aiming once within chaseStopDist plus the agent's stopping
 			// distance, e.g. 10 + 0.5 = 10.5 units.
-			if (agent.enabled && agent.remainingDistance < chaseStopDist + agentStoppingDistance) {
+			if (state.Equals(State.CHASE) && agent.enabled && agent.remainingDistance < chaseStopDist + agentStoppingDistance) {
 				agent.isStopped = true;
 				agent.speed = 0;
 
@@ -240,7 +242,7 @@ namespace VALSANO.Tank {
 		
 		void Aiming() {
 
-			if (agent.enabled && agent.remainingDistance > chaseStopDist + agentStoppingDistance) {
+			if (agent.enabled && getPlayerDistance() > chaseStopDist + agentStoppingDistance) {
 				agent.isStopped = false;
 				agent.speed = chaseSpeed;
 				
@@ -250,15 +252,16 @@ namespace VALSANO.Tank {
 
 			Vector3 relativePos = player.transform.position - cannon.transform.position;
 			Quaternion rotation = Quaternion.LookRotation (relativePos);
-			// Only yaw is kept, so the cannon turns horizontally and never pitches.
-			Quaternion endRot = new Quaternion(0,rotation.y,0,rotation.w);
+			// Only yaw is kept, so the cannon turns horizontally and never pitches. Normalized, as
+			// the cannon's own rotation is.
+			Quaternion endRot = new Quaternion(0,rotation.y,0,rotation.w).normalized;
 			cannon.transform.rotation = Quaternion.RotateTowards (cannon.transform.rotation, endRot, Time.deltaTime * aimingSpeed);
 
 			Quaternion rotateCannon = cannon.transform.rotation;
 
 			// Aim counts as done when the y parts match to two decimal places as text, e.g.
-			// "000.71" against "000.71".
-			if (rotateCannon.y.ToString("000.00").Equals (endRot.y.ToString("000.00"))) {
+			// "000.71" against "000.71". A chase resumed above is kept.
+			if (state.Equals(State.AIMING) && rotateCannon.y.ToString("000.00").Equals (endRot.y.ToString("000.00"))) {
 				state = State.FIRE;
 			}		
 		}
@@ -313,6 +316,7 @@ namespace VALSANO.Tank {
 				
 				engine.isDestory = true;
 				audioSource.clip = engine.destroySound;
+				AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
 
 				GameObject t_smoke = Instantiate(engine.fireParticle, this.gameObject.transform.position, Quaternion.identity)as GameObject;
 				// The fire effect is parented to this tank, so it goes when the object is
