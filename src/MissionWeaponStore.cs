@@ -28,7 +28,7 @@ public class MissionWeaponStore : MonoBehaviour {
 			{
 				// The bought item starts hidden; the store keeper shows it when the hand-over
 				// animation drops it.
-				GameObject  an = 	Instantiate(_weaponStore.gunPrefab,_weaponStore.gunShowPoint.position,_weaponStore.gunShowPoint.rotation)as GameObject;
+				GameObject  an = 	Instantiate(_weaponStore.gunPrefab,_weaponStore.gunShowPoint.position,_weaponStore.gunShowPoint.rotation);
 				an.SetActive(false);
 				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Gun,an);
 				// The whole array is scanned, so duplicate weapon types spawn one item each.
@@ -43,7 +43,7 @@ public class MissionWeaponStore : MonoBehaviour {
 		{
 			if(index.Equals(_weaponStore.weaponType.GetHashCode()))
 			{
-				GameObject  an = 	Instantiate(_weaponStore.ammoPrefab,_weaponStore.ammoShowPoint.position,_weaponStore.ammoShowPoint.rotation)as GameObject;
+				GameObject  an = 	Instantiate(_weaponStore.ammoPrefab,_weaponStore.ammoShowPoint.position,_weaponStore.ammoShowPoint.rotation);
 				an.SetActive(false);
 				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Ammo,an);
 				isPurchased=true;

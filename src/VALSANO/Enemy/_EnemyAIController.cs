@@ -464,7 +464,7 @@ namespace VALSANO.Enemy
                 print("DeathReplacemnt is calling");
                 Vector3 relativeDir = transform.position - playerPosition;
 
-                GameObject _ragdoll = Instantiate(life.ragdoll, transform.position, transform.rotation) as GameObject;
+                GameObject _ragdoll = Instantiate(life.ragdoll, transform.position, transform.rotation);
                 // Child 0 must be the model root, and its bone names must match the ragdoll's
                 // hierarchy.
                 CopyTransformsRecurse(this.gameObject.transform.GetChild(0), _ragdoll.transform);

@@ -276,7 +276,7 @@ namespace VALSANO.Tank {
 				Debug.DrawLine(spawnPoint.transform.position, hit.point, Color.green, 1.0f);
 				
 				if (hit.collider) {
-					GameObject t_bullet = Instantiate (bullet, spawnPoint.transform.position, spawnPoint.transform.rotation)as GameObject;
+					GameObject t_bullet = Instantiate (bullet, spawnPoint.transform.position, spawnPoint.transform.rotation);
 					state = State.RELOAD;				
 					// Stores the time when reloading ends; Reload waits until it has passed.
 					_reloadTime = Time.time + reloadTime;
@@ -318,7 +318,7 @@ namespace VALSANO.Tank {
 				audioSource.clip = engine.destroySound;
 				AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
 
-				GameObject t_smoke = Instantiate(engine.fireParticle, this.gameObject.transform.position, Quaternion.identity)as GameObject;
+				GameObject t_smoke = Instantiate(engine.fireParticle, this.gameObject.transform.position, Quaternion.identity);
 				// The fire effect is parented to this tank, so it goes when the object is
 				// destroyed below.
 				t_smoke.transform.parent = gameObject.transform;
