@@ -97,7 +97,7 @@ public class KS_SpecialEnemy : MonoBehaviour {
 
 		// Passes the enum's numeric value to the animator; for an enum GetHashCode returns that
 		// value, e.g. the third member gives 2.
-		anim.SetFloat ("SoldierType", float.Parse (type.GetHashCode ().ToString ()));
+		anim.SetFloat ("SoldierType", type.GetHashCode ());
 	}
 	
 	void FixedUpdate() {

@@ -32,7 +32,7 @@ public class MainMenuPlayer : MonoBehaviour {
                 animationControls.weapons.transform.GetChild(animationControls.weaponType.GetHashCode()).gameObject.SetActive(true);
             // Blend is the weapon type's value + 1, e.g. value 2 gives 3.0. Nothing is set when
             // weapons is unassigned.
-            anim.SetFloat(blendString, float.Parse((animationControls.weaponType.GetHashCode() + 1).ToString()));
+            anim.SetFloat(blendString, animationControls.weaponType.GetHashCode() + 1);
             anim.SetBool(reloadString,animationControls.reload);
             anim.SetBool(aimString, animationControls.aim);
             anim.SetBool(idleString, animationControls.idle);

@@ -51,10 +51,9 @@ public class MainMenuUIController : MonoBehaviour
         {
             if (type == RewardType.Cash)
             {
-                int cash = 0;
                 // Reads the stored balance instead of totalCash so the credit always builds on the
                 // saved value.
-                cash = PlayerPrefs.GetInt("TotalCash", 0) + value;
+                int cash = PlayerPrefs.GetInt("TotalCash", 0) + value;
                 PlayerPrefs.SetInt("TotalCash", cash);
                 SetCashOnStart();
             }

@@ -35,8 +35,7 @@ public class Statististics : BaseUI
         // Only hours, minutes and seconds are shown. Days and fractions are dropped, e.g. 90061 s
         // (1 day, 1h 1m 1s) reads "01h 01m 01s".
         System.TimeSpan t = System.TimeSpan.FromSeconds(GameTime);
-        string answer = string.Format("{0:D2}h {1:D2}m {2:D2}s",t.Hours,t.Minutes,t.Seconds);
-        GameplayTimerTxt.text = answer.ToString();
+        GameplayTimerTxt.text = string.Format("{0:D2}h {1:D2}m {2:D2}s",t.Hours,t.Minutes,t.Seconds);
     }
 
     public override void CiviliansKills(int CivilianKills)

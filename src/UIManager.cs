@@ -263,8 +263,7 @@ public class UIManager : MonoBehaviour{
 	{
 		// Days and fractions are dropped, as on the stats screen.
 		System.TimeSpan temp = System.TimeSpan.FromSeconds(t);
-		string answer = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
-		TimerTxt.text = answer.ToString();
+		TimerTxt.text = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
 	}
 
     public void setBikeRideTimer(float totalTime , float rideTime  , bool enable)
@@ -274,9 +273,7 @@ public class UIManager : MonoBehaviour{
         // Shows time left, e.g. totalTime 120 and rideTime 45 give "00h 01m 15s".
         System.TimeSpan temp = System.TimeSpan.FromSeconds(totalTime - rideTime);
  
-        string answer = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
- 
-        _bikeRideTimeTxt.text = answer.ToString();
+        _bikeRideTimeTxt.text = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
  
         if (enable)
  
@@ -304,9 +301,7 @@ public class UIManager : MonoBehaviour{
 
         System.TimeSpan temp = System.TimeSpan.FromSeconds(totalTime - rideTime);
  
-        string answer = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
- 
-        _carRideTimeTxt.text = answer.ToString();
+        _carRideTimeTxt.text = string.Format("{0:D2}h {1:D2}m {2:D2}s", temp.Hours, temp.Minutes, temp.Seconds);
  
         if (enable)
  

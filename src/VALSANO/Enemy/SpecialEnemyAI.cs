@@ -72,7 +72,7 @@ namespace VALSANO.Enemy {
 			audioSouce = gameObject.GetComponent<AudioSource>();
 
 			// The enum's numeric value selects the animator blend, e.g. the third member gives 2.
-			anim.SetFloat ("SoldierType", float.Parse (type.GetHashCode ().ToString ()));
+			anim.SetFloat ("SoldierType", type.GetHashCode ());
 
 			ShowRifle();
 			CanvasObject.SetActive(false);

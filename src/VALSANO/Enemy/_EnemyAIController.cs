@@ -131,7 +131,6 @@ namespace VALSANO.Enemy
 
             if (path)
             {
-                petrollingPoints = new Transform[path.waypoints.Length];
                 petrollingPoints = path.waypoints;
             }
             else if (!petrollingPoints[0])
@@ -363,7 +362,7 @@ namespace VALSANO.Enemy
                             audioSource.PlayOneShot(fireSound);
                         }
 
-                        GameObject obj = Instantiate(bullet, spawnPoint.transform.position, spawnPoint.transform.rotation);
+                        Instantiate(bullet, spawnPoint.transform.position, spawnPoint.transform.rotation);
 
                         // Counts shots in the magazine. With ammoSize 3, the third shot starts a
                         // reload that lasts reloadTime seconds.

@@ -76,7 +76,6 @@ namespace VALSANO.Tank {
 
 			// A waypoint path, when given, overrides the patrol points set in the inspector.
 			if(path) {
-				petrollingPoints = new Transform[path.waypoints.Length];
 				petrollingPoints = path.waypoints;
 			}
 
@@ -276,7 +275,7 @@ namespace VALSANO.Tank {
 				Debug.DrawLine(spawnPoint.transform.position, hit.point, Color.green, 1.0f);
 				
 				if (hit.collider) {
-					GameObject t_bullet = Instantiate (bullet, spawnPoint.transform.position, spawnPoint.transform.rotation);
+					Instantiate (bullet, spawnPoint.transform.position, spawnPoint.transform.rotation);
 					state = State.RELOAD;				
 					// Stores the time when reloading ends; Reload waits until it has passed.
 					_reloadTime = Time.time + reloadTime;
