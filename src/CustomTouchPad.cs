@@ -57,8 +57,8 @@ public class CustomTouchPad : MonoBehaviour
     public void UpdateSensitivity()
     {
         // An unset key reads as Settings' default, 1.
-        float isSensitivity = PlayerPrefs.GetFloat("MouseSensitivity", 1);
-        xSensitivity = isSensitivity; ySensitivity = isSensitivity;
+        float sensitivity = PlayerPrefs.GetFloat("MouseSensitivity", 1);
+        xSensitivity = sensitivity; ySensitivity = sensitivity;
     }
 
     void Awake()

@@ -438,9 +438,9 @@ public class HeliAIController : MonoBehaviour
 
                 // An enum's hash code is its underlying value: Left_1 0, Left_2 1, Right_1 2,
                 // Right_2 3. spawnPoint therefore needs at least four entries in that order.
-                int rand = _enemy.spawnSide.GetHashCode();
+                int spawnIndex = _enemy.spawnSide.GetHashCode();
 
-                GameObject _obj = Instantiate(specialEnemy.specialEnemyPrefab, specialEnemy.spawnPoint[rand].position, specialEnemy.spawnPoint[rand].rotation);
+                GameObject _obj = Instantiate(specialEnemy.specialEnemyPrefab, specialEnemy.spawnPoint[spawnIndex].position, specialEnemy.spawnPoint[spawnIndex].rotation);
 
                 // Type and rope point are set before the object is re-enabled, so its Start sees
                 // them.
@@ -457,8 +457,8 @@ public class HeliAIController : MonoBehaviour
                     if (_enemy.enemyType.Equals(VALSANO.Type.Commando))
                     {
                         // Parented so the commando moves with the helicopter.
-                        _obj.transform.parent = specialEnemy.spawnPoint[rand];
-                        special.ropeJumpPoint = specialEnemy.spawnPoint[rand];
+                        _obj.transform.parent = specialEnemy.spawnPoint[spawnIndex];
+                        special.ropeJumpPoint = specialEnemy.spawnPoint[spawnIndex];
                         KS_GameController.Instance.RefClass.MissionManager.ShowCamFollow();
 
                     }

@@ -246,13 +246,13 @@ public class KS_SpecialEnemy : MonoBehaviour {
 
 		// Switches every body-part collider between routing hits here and routing them to the
 		// normal enemy script.
-		KS_DamageManager[] temp = gameObject.GetComponentsInChildren<KS_DamageManager>();
+		KS_DamageManager[] damageManagers = gameObject.GetComponentsInChildren<KS_DamageManager>();
 
-		foreach (KS_DamageManager i in temp) {
+		foreach (KS_DamageManager damageManager in damageManagers) {
 			if(thisDamage)
-				i.typeOfEnemy = KS_DamageManager.Type.SpecialEnemy;
+				damageManager.typeOfEnemy = KS_DamageManager.Type.SpecialEnemy;
 			else {
-				i.typeOfEnemy = KS_DamageManager.Type.Normal;
+				damageManager.typeOfEnemy = KS_DamageManager.Type.Normal;
 				// Carries the health left from the entry phase over to _EnemyAIController when
 				// becoming a normal soldier.
 				_enemy.life.currentHealth = Health;

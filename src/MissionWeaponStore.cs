@@ -28,9 +28,9 @@ public class MissionWeaponStore : MonoBehaviour {
 			{
 				// The bought item starts hidden; the store keeper shows it when the hand-over
 				// animation drops it.
-				GameObject  an = 	Instantiate(_weaponStore.gunPrefab,_weaponStore.gunShowPoint.position,_weaponStore.gunShowPoint.rotation);
-				an.SetActive(false);
-				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Gun,an);
+				GameObject  item = 	Instantiate(_weaponStore.gunPrefab,_weaponStore.gunShowPoint.position,_weaponStore.gunShowPoint.rotation);
+				item.SetActive(false);
+				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Gun,item);
 				// The whole array is scanned, so duplicate weapon types spawn one item each.
 				isPurchased=true;
 
@@ -43,9 +43,9 @@ public class MissionWeaponStore : MonoBehaviour {
 		{
 			if(index.Equals(_weaponStore.weaponType.GetHashCode()))
 			{
-				GameObject  an = 	Instantiate(_weaponStore.ammoPrefab,_weaponStore.ammoShowPoint.position,_weaponStore.ammoShowPoint.rotation);
-				an.SetActive(false);
-				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Ammo,an);
+				GameObject  item = 	Instantiate(_weaponStore.ammoPrefab,_weaponStore.ammoShowPoint.position,_weaponStore.ammoShowPoint.rotation);
+				item.SetActive(false);
+				storeKeeper.GetItem(_weaponStore.weaponType,VALSANO.Weapon.Ammo,item);
 				isPurchased=true;
 
 			}

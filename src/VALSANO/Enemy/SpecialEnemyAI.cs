@@ -204,18 +204,18 @@ namespace VALSANO.Enemy {
 
 		void DamageFromThis(bool thisDamage) {
 
-			KS_DamageManager[] temp = gameObject.GetComponentsInChildren<KS_DamageManager>();
+			KS_DamageManager[] damageManagers = gameObject.GetComponentsInChildren<KS_DamageManager>();
 
-			foreach (KS_DamageManager i in temp) {
+			foreach (KS_DamageManager damageManager in damageManagers) {
 				if(thisDamage)
-					i.typeOfEnemy = KS_DamageManager.Type.SpecialEnemy;
+					damageManager.typeOfEnemy = KS_DamageManager.Type.SpecialEnemy;
 				else
-					i.typeOfEnemy = KS_DamageManager.Type.Normal;
+					damageManager.typeOfEnemy = KS_DamageManager.Type.Normal;
 			}
 
 			// Passes on entry-phase damage: with Health at 60, 40 is subtracted from the
 			// controller's current health.
-			if (!thisDamage && temp.Length > 0)
+			if (!thisDamage && damageManagers.Length > 0)
 				_enemy.life.currentHealth -= (100 - Health);
 		}
 		
